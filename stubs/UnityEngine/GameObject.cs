@@ -1,0 +1,159 @@
+// Stand-in for the Unity engine's GameObject, Component and Transform.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> comps = new List<Component>();
+        internal bool self = true, keep, asset;
+
+        public string tag = "Untagged";
+        public Transform transform => comps[0] as Transform;
+        public GameObject gameObject => this;
+        public bool activeSelf => self;
+        public bool activeInHierarchy => self && !asset && (transform.parent is not { } p || p.gameObject.activeInHierarchy);
+
+        public GameObject(string name = "New Game Object", params Type[] components)
+        {
+            this.name = name;
+            asset = EngineHost.makingAsset;
+            Attach(new RectTransform());
+            if (!asset) EngineHost.objects.Add(this);
+            foreach (var t in components) AddComponent(t);
+        }
+
+        internal void Attach(Component c)
+        {
+            c.gameObject = this;
+            comps.Add(c);
+        }
+
+        public void SetActive(bool value)
+        {
+            if (value == self) return;
+            self = value;
+            Refresh();
+        }
+
+        internal void Refresh()
+        {
+            foreach (var b in GetComponentsInChildren<Behaviour>(true)) b.Refresh();
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type)) return transform;
+            var c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            (c as Behaviour)?.Refresh();
+            return c;
+        }
+
+        public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(true).FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            Collect(this, list, includeInactive);
+            return list.ToArray();
+        }
+
+        static void Collect<T>(GameObject g, List<T> list, bool inactive)
+        {
+            if (!inactive && !g.activeInHierarchy) return;
+            list.AddRange(g.comps.OfType<T>());
+            foreach (Transform t in g.transform) Collect(t.gameObject, list, inactive);
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag) =>
+            EngineHost.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+
+        public static GameObject Find(string path)
+        {
+            var parts = path.TrimStart('/').Split('/');
+            foreach (var g in EngineHost.objects.ToArray())
+            {
+                if (g.name != parts[0] || path.Contains('/') && g.transform.parent || !g.activeInHierarchy) continue;
+                var t = g.transform;
+                for (int i = 1; t && i < parts.Length; i++) t = t.Find(parts[i]);
+                if (t && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            return null;
+        }
+    }
+
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        private Transform up;
+        private readonly List<Transform> kids = new List<Transform>();
+        public Vector3 localPosition, localScale = Vector3.one;
+
+        public Transform parent { get => up; set => SetParent(value); }
+        public Transform root => up ? up.root : this;
+        public int childCount => kids.Count;
+        public Vector3 position
+        {
+            get => up ? up.position + localPosition : localPosition;
+            set => localPosition = up ? value - up.position : value;
+        }
+
+        public void SetParent(Transform p, bool worldPositionStays = true)
+        {
+            var world = position;
+            Link(p);
+            if (worldPositionStays) position = world;
+            gameObject.Refresh();
+        }
+
+        internal void Link(Transform p)
+        {
+            up?.kids.Remove(this);
+            up = p;
+            p?.kids.Add(this);
+        }
+
+        public Transform GetChild(int index) => kids[index];
+
+        public void SetSiblingIndex(int index)
+        {
+            if (!up) return;
+            up.kids.Remove(this);
+            up.kids.Insert(Math.Min(index, up.kids.Count), this);
+        }
+
+        public Transform Find(string path)
+        {
+            var t = this;
+            foreach (var n in path.Split('/')) t = t?.kids.FirstOrDefault(k => k.name == n);
+            return t;
+        }
+
+        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 sizeDelta, offsetMin, offsetMax, anchoredPosition;
+    }
+}
