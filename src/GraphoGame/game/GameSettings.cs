@@ -9,6 +9,7 @@ namespace GraphoGame.game
     using GraphoGame.files;
     using GraphoGame.player.alerts;
     using GraphoGame.adaptation.dimension;
+    using GraphoGame.contentmanagement.scenemanagement;
 
     /// <summary>
     /// Defines the games common behaviour and controls the flow. Makes the games state its main task to ensure that the game is never in an unwanted state.

@@ -1,3 +1,4 @@
+using GraphoGame.contentmanagement.scenemanagement;
 using GraphoGame.player;
 using UnityEngine;
 using UnityEngine.EventSystems;

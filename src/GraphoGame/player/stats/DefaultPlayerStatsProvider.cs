@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GraphoGame.player.alerts;
 using GraphoGame.Protobuf.Logging;
-using PlayerManagerExpandedElement;
+using static PlayerManagerExpandedElement;
 
 namespace GraphoGame.player.stats
 {
