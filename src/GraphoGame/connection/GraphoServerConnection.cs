@@ -27,7 +27,7 @@ namespace GraphoGame.connection
 		public ServerSettings serverSettings { get; protected set; }
 
 		private sbyte                             connectionQuality;
-		private SimplePriorityQueue<Action>       processQueue     = new SimplePriorityQueue<Action>();
+		private SimplePriorityQueue<Action, double>       processQueue     = new SimplePriorityQueue<Action, double>();
 		protected ServerConnectionStatus          connectionStatus;
 		public    bool                            ForceSingleThreaded;
 		public    volatile bool                   shouldRun        = true;
@@ -283,6 +283,7 @@ namespace GraphoGame.connection
 					_wh.WaitOne();
 				}
 			}
+			processingNetwork = false; // a shut down can end the loop right after an action
             if (Game.IsDebugBuild) Debug.Log("<color=olive>Network thread ended " + GetType() + "</color>");
 		}
 

@@ -1,0 +1,4 @@
+namespace GraphoGame
+{
+	public delegate void BoolDelegate(bool value);
+}

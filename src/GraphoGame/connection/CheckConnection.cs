@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GraphoGame.connection
+{
+	public static class CheckConnection
+	{
+		public static bool InternetReachable => Application.internetReachability != NetworkReachability.NotReachable;
+	}
+}

@@ -1,0 +1,20 @@
+namespace GraphoGame.connection
+{
+	public class FileDownload
+	{
+		public string url;
+		public string destinationFilePath;
+		public int    fileSize;
+		public string md5;
+
+		/// <summary>
+		/// fileSize and md5 (hex), when given (above 0, not null), must match what was downloaded.
+		/// </summary>
+		public FileDownload(string url, string destinationFilePath, int fileSize, string md5) {
+			this.url                 = url;
+			this.destinationFilePath = destinationFilePath;
+			this.fileSize            = fileSize;
+			this.md5                 = md5;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace GraphoGame.connection
+{
+	public enum ServerConnectionStatus
+	{
+		ONLINE, OFFLINE
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Assets.shared.Script.Graphotools
+{
+	public static class DateTimeExtensions
+	{
+		public static DateTime CreateDateTimeFromUnixTimeStampMilliSeconds(long milliSeconds) {
+			return DateTime.UnixEpoch.AddMilliseconds(milliSeconds);
+		}
+	}
+}
