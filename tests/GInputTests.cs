@@ -10,6 +10,7 @@ public class GInputTests
     public void EscapeGoesToNewestHandlerFirstAndStopsWhenHandled()
     {
         EngineHost.Reset();
+        GInput.inputEnabled = true;
         new GameObject("Input").AddComponent<GInput>();
         var calls = new List<string>();
         System.Func<bool> first = () => { calls.Add("first"); return true; };
@@ -46,6 +47,7 @@ public class GInputTests
     public void ClickOnEscClicksItsButtonOnlyWhileEnabled()
     {
         EngineHost.Reset();
+        GInput.inputEnabled = true;
         GameObject game = new GameObject("Game");
         game.AddComponent<GInput>();
         game.AddComponent<SoundEngine>();

@@ -81,8 +81,9 @@ public class ScreenTests : IDisposable
         EngineHost.Quit();
         EngineHost.Reset();
         StartGame(GameID.Ekapeli);
-        Until(() => Find("PlayerSelector/InternetWarning"));
-        Assert.True(UnityEngine.Object.FindObjectOfType<PlayerSelector>().UnableToLoadPlayerProfilesFromServer);
+        Until(() => UnityEngine.Object.FindObjectOfType<PlayerSelector>().UnableToLoadPlayerProfilesFromServer);
+        EngineHost.Frame();
+        Assert.NotNull(Find("PlayerSelector/InternetWarning"));
     }
 
     [Fact]
