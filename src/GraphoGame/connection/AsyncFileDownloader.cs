@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using GraphoGame.http;
 using UnityEngine;
@@ -33,8 +32,7 @@ namespace GraphoGame.connection
 					var request = new HTTPRequest("get", baseURL + file.url, null, "download");
 					request.Send(100, false);
 					byte[] data = request.exception == null && request.response.status == 200 ? request.response.bytes : null;
-					bool ok = data != null && (file.fileSize <= 0 || data.Length == file.fileSize)
-					          && (file.md5 == null || Convert.ToHexString(MD5.HashData(data)).Equals(file.md5, StringComparison.OrdinalIgnoreCase));
+					bool ok = data != null && (file.fileSize <= 0 || data.Length == file.fileSize);
 					try {
 						if (ok) File.WriteAllBytes(file.destinationFilePath, data);
 					} catch (IOException e) {

@@ -8,7 +8,7 @@ namespace GraphoGame.connection
 		public string md5;
 
 		/// <summary>
-		/// fileSize and md5 (hex), when given (above 0, not null), must match what was downloaded.
+		/// fileSize, when above 0, must match what was downloaded.
 		/// </summary>
 		public FileDownload(string url, string destinationFilePath, int fileSize, string md5) {
 			this.url                 = url;
