@@ -20,8 +20,8 @@ namespace Prime31.GoKitLite
             internal Transform target;
             internal float duration, elapsed;
             internal Action<float> apply;
-            private Func<float, float> ease = t => t;
-            private Action<Transform> completion;
+            internal Func<float, float> ease = t => t;
+            internal Action<Transform> completion;
 
             public Tween setEaseFunction(Func<float, float> easeFunction)
             {
@@ -36,16 +36,6 @@ namespace Prime31.GoKitLite
             }
 
             public int getId() => id;
-
-            internal bool Tick(float deltaTime)
-            {
-                elapsed += deltaTime;
-                float t = duration > 0 ? Math.Min(elapsed / duration, 1) : 1;
-                apply(ease(t));
-                if (t < 1) return true;
-                completion?.Invoke(target);
-                return false;
-            }
         }
 
         private static GoKitLite inst;
@@ -71,7 +61,15 @@ namespace Prime31.GoKitLite
         private void Update()
         {
             foreach (var t in tweens.ToArray())
-                if (tweens.Contains(t) && !t.Tick(Time.deltaTime)) tweens.Remove(t);
+            {
+                if (!tweens.Contains(t)) continue;
+                t.elapsed += Time.deltaTime;
+                float done = Math.Min(t.elapsed / t.duration, 1);
+                t.apply(t.ease(done));
+                if (done < 1) continue;
+                tweens.Remove(t);
+                t.completion?.Invoke(t.target);
+            }
         }
 
         public void stopTween(int id) => tweens.RemoveAll(t => t.id == id);

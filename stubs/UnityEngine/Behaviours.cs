@@ -148,7 +148,7 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
+        public bool interactable = true;
     }
 
     public sealed class AudioSource : Behaviour

@@ -128,7 +128,7 @@ namespace UnityEngine
             if (assets.TryGetValue(path, out var a) && type.IsInstanceOfType(a)) return a;
             if (prefabs.TryGetValue(path, out var build) && type.IsAssignableFrom(typeof(GameObject)))
             {
-                if (!built.TryGetValue(path, out var g) || !g) built[path] = g = EngineHost.MakeAsset(build);
+                if (!built.TryGetValue(path, out var g)) built[path] = g = EngineHost.MakeAsset(build);
                 return g;
             }
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
@@ -138,7 +138,7 @@ namespace UnityEngine
             else if (type.IsAssignableFrom(typeof(TextAsset)) && new[] { ".txt", ".json", ".bytes" }.FirstOrDefault(e => File.Exists(file + e)) is string ext)
                 o = new TextAsset(File.ReadAllText(file + ext));
             else if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(file + ".json"))
-                o = (Object)JsonSerializer.Deserialize(File.ReadAllText(file + ".json"), type, JsonUtility.options);
+                o = (Object)JsonSerializer.Deserialize(File.ReadAllText(file + ".json"), type, new JsonSerializerOptions { IncludeFields = true });
             if (o is not null) o.name = Path.GetFileName(path);
             return o;
         }

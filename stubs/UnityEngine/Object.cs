@@ -20,7 +20,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object u ? this == u : o is null && !this;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);

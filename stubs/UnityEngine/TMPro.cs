@@ -7,8 +7,4 @@ namespace TMPro
     {
         public string text = "";
     }
-
-    public class TextMeshProUGUI : TMP_Text
-    {
-    }
 }

@@ -1,8 +1,7 @@
-// Stand-in for the Unity engine's value types, assets, attributes, Debug, Time, Input, Application, JsonUtility.
+// Stand-in for the Unity engine's value types, assets, attributes, Debug, Time, Input and Application.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -69,7 +68,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27
+        Escape = 27
     }
 
     public enum NetworkReachability
@@ -132,14 +131,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static bool isMobilePlatform => false;
         public static void Quit() => EngineHost.Quit();
-    }
-
-    public static class JsonUtility
-    {
-        internal static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
     }
 }
 
