@@ -18,6 +18,7 @@ public class GameSettingsTests
     [InlineData(GameID.Release_EinkTablets, "GGPlayerStatsProvider", false, false, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
     [InlineData(GameID.Competition_Android, "GGPlayerStatsProvider", false, true, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
     [InlineData(GameID.Eink, null, true, null, LoggingLevel.FullLogs, false)]
+    [InlineData(GameID.Eink_Android, null, true, null, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
     [InlineData(GameID.FeedbackWebTool, null, true, null, LoggingLevel.None, false)]
     [InlineData(GameID.DefaultSettings, null, true, null, LoggingLevel.None, false)]
     public void LoadSettingsConfiguresEachGameID(GameID gameID, string provider, bool useServers, bool? sendLogs, LoggingLevel logging, bool readingGraph)
