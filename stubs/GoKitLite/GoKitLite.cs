@@ -122,38 +122,29 @@ namespace Prime31.GoKitLite
         }
     }
 
-    // Tweens a float field or property of any object, found by name.
+    // Tweens a float field of any object, found by name.
     public class FloatTweenProperty : ITweenable
     {
-        private readonly Action<float> set;
-        private readonly Func<float> get;
+        private readonly object target;
+        private readonly FieldInfo field;
         private readonly float endValue;
         private readonly bool isRelative;
         private float start, diff;
 
-        public FloatTweenProperty(object target, string propertyName, float endValue, bool isRelative = false)
+        public FloatTweenProperty(object target, string propertyName, float endValue, bool isRelative)
         {
-            if (target.GetType().GetProperty(propertyName) is PropertyInfo p)
-            {
-                set = v => p.SetValue(target, v);
-                get = () => (float)p.GetValue(target);
-            }
-            else
-            {
-                var f = target.GetType().GetField(propertyName);
-                set = v => f.SetValue(target, v);
-                get = () => (float)f.GetValue(target);
-            }
+            this.target = target;
+            field = target.GetType().GetField(propertyName);
             this.endValue = endValue;
             this.isRelative = isRelative;
         }
 
         public void prepareForUse()
         {
-            start = get();
+            start = (float)field.GetValue(target);
             diff = isRelative ? endValue : endValue - start;
         }
 
-        public void tick(float easedTime) => set(start + diff * easedTime);
+        public void tick(float easedTime) => field.SetValue(target, start + diff * easedTime);
     }
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
                 awoken = true;
                 Call("Awake");
             }
-            bool on = !destroyed && isActiveAndEnabled;
+            bool on = isActiveAndEnabled;
             if (on == live) return;
             live = on;
             if (!gameObject.activeInHierarchy) (this as MonoBehaviour)?.StopAllCoroutines();
@@ -58,7 +58,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         // Lifecycle methods are found by name, private ones too, as the engine does.
-        internal object Call(string name)
+        internal void Call(string name)
         {
             var type = GetType();
             if (!methods.TryGetValue((type, name), out var m))
@@ -69,12 +69,11 @@ namespace UnityEngine
             }
             try
             {
-                return m?.Invoke(this, null);
+                m?.Invoke(this, null);
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
-                return null;
             }
         }
     }
@@ -88,11 +87,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in EngineHost.coroutines)
@@ -100,42 +94,25 @@ namespace UnityEngine
         }
     }
 
-    // Yielding null waits a frame; a nested IEnumerator runs at once and is waited for, as is a Coroutine.
+    // Each yield waits a frame.
     public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        private Coroutine waitFor;
+        private readonly IEnumerator routine;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
+            this.routine = routine;
         }
 
         internal bool Step()
         {
             if (done || !owner) return false;
-            if (waitFor is { done: false }) return true;
             try
             {
-                while (stack.Count > 0)
-                {
-                    var top = stack.Peek();
-                    if (!top.MoveNext())
-                    {
-                        stack.Pop();
-                        continue;
-                    }
-                    if (top.Current is IEnumerator e)
-                    {
-                        stack.Push(e);
-                        continue;
-                    }
-                    waitFor = top.Current as Coroutine;
-                    return !done;
-                }
+                if (routine.MoveNext()) return !done;
             }
             catch (Exception e)
             {
@@ -148,7 +125,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true;
     }
 
     public sealed class AudioSource : Behaviour

@@ -1,6 +1,5 @@
 // Stand-in for the Unity player's frame loop (driven by the host) and for the engine's Resources.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -60,7 +59,7 @@ namespace UnityEngine
             {
                 if (!b.live || b.started) continue;
                 b.started = true;
-                if (b.Call("Start") is IEnumerator e) ((MonoBehaviour)b).StartCoroutine(e);
+                b.Call("Start");
             }
             foreach (var b in all)
                 if (b.live && b.started) b.Call("Update");
@@ -113,19 +112,16 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
-        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         internal static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
 
         // The build runs once, on the first Load, with no lifecycle calls: its result is a prefab asset.
         public static void RegisterPrefab(string path, Func<GameObject> build) => prefabs[path] = build;
-        public static void Register(string path, Object asset) => assets[path] = asset;
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {
-            if (assets.TryGetValue(path, out var a) && type.IsInstanceOfType(a)) return a;
             if (prefabs.TryGetValue(path, out var build) && type.IsAssignableFrom(typeof(GameObject)))
             {
                 if (!built.TryGetValue(path, out var g)) built[path] = g = EngineHost.MakeAsset(build);
@@ -135,8 +131,8 @@ namespace UnityEngine
             Object o = null;
             if (type.IsAssignableFrom(typeof(Sprite)) && File.Exists(file + ".png"))
                 o = new Sprite();
-            else if (type.IsAssignableFrom(typeof(TextAsset)) && new[] { ".txt", ".json", ".bytes" }.FirstOrDefault(e => File.Exists(file + e)) is string ext)
-                o = new TextAsset(File.ReadAllText(file + ext));
+            else if (type.IsAssignableFrom(typeof(TextAsset)) && File.Exists(file + ".txt"))
+                o = new TextAsset(File.ReadAllText(file + ".txt"));
             else if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(file + ".json"))
                 o = (Object)JsonSerializer.Deserialize(File.ReadAllText(file + ".json"), type, new JsonSerializerOptions { IncludeFields = true });
             if (o is not null) o.name = Path.GetFileName(path);

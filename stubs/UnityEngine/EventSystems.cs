@@ -9,9 +9,9 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current => cur ? cur : cur = new GameObject("EventSystem").AddComponent<EventSystem>();
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected)
+        {
+        }
 
         private void OnEnable() => cur = this;
     }

@@ -17,13 +17,12 @@ namespace UnityEngine
         public bool activeSelf => self;
         public bool activeInHierarchy => self && !asset && (transform.parent is not { } p || p.gameObject.activeInHierarchy);
 
-        public GameObject(string name = "New Game Object", params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             asset = EngineHost.makingAsset;
             Attach(new RectTransform());
             if (!asset) EngineHost.objects.Add(this);
-            foreach (var t in components) AddComponent(t);
         }
 
         internal void Attach(Component c)
@@ -41,7 +40,7 @@ namespace UnityEngine
 
         internal void Refresh()
         {
-            foreach (var b in GetComponentsInChildren<Behaviour>(true)) b.Refresh();
+            foreach (var b in GetComponentsInChildren<Behaviour>()) b.Refresh();
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -57,20 +56,20 @@ namespace UnityEngine
 
         public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(true).FirstOrDefault();
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        // Inactive children too, as NewPlayerForm expects.
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            Collect(this, list, includeInactive);
+            Collect(this, list);
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject g, List<T> list, bool inactive)
+        static void Collect<T>(GameObject g, List<T> list)
         {
-            if (!inactive && !g.activeInHierarchy) return;
             list.AddRange(g.comps.OfType<T>());
-            foreach (Transform t in g.transform) Collect(t.gameObject, list, inactive);
+            foreach (Transform t in g.transform) Collect(t.gameObject, list);
         }
 
         public static GameObject FindGameObjectWithTag(string tag) =>
@@ -98,7 +97,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
 
     public class Transform : Component, IEnumerable

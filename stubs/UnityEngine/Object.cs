@@ -38,7 +38,7 @@ namespace UnityEngine
             if (!obj) return;
             if (obj is GameObject g)
             {
-                var all = g.GetComponentsInChildren<Component>(true);
+                var all = g.GetComponentsInChildren<Component>();
                 foreach (var b in all.OfType<Behaviour>()) b.Die();
                 g.transform.Link(null);
                 foreach (var c in all)
@@ -143,7 +143,5 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 }

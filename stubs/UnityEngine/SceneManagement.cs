@@ -13,7 +13,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single, Additive
+        Single
     }
 
     public static class SceneManager

@@ -43,14 +43,13 @@ namespace UnityEngine
     {
         public float x, y, z;
 
-        public Vector3(float x, float y, float z = 0)
+        public Vector3(float x, float y, float z)
         {
             this.x = x;
             this.y = y;
             this.z = z;
         }
 
-        public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 operator +(Vector3 p, Vector3 q) => new Vector3(p.x + q.x, p.y + q.y, p.z + q.z);
         public static Vector3 operator -(Vector3 p, Vector3 q) => new Vector3(p.x - q.x, p.y - q.y, p.z - q.z);
@@ -73,7 +72,7 @@ namespace UnityEngine
 
     public enum NetworkReachability
     {
-        NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork
+        NotReachable, ReachableViaLocalAreaNetwork
     }
 
     public sealed class SerializeField : Attribute

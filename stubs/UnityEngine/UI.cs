@@ -31,15 +31,7 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        public bool IsInteractable()
-        {
-            for (var t = transform; t; t = t.parent)
-                foreach (var g in t.GetComponents<CanvasGroup>())
-                    if (g.enabled && !g.interactable) return false;
-            return interactable;
-        }
-
-        protected bool Clickable => isActiveAndEnabled && IsInteractable();
+        protected bool Clickable => isActiveAndEnabled && interactable;
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -104,7 +96,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, IPointerClickHandler
+    public class InputField : Selectable
     {
         [SerializeField] private string m_Text = "";
         public Text textComponent;
@@ -125,7 +117,6 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (Clickable) EventSystem.current.SetSelectedGameObject(gameObject);
         }
     }
 }
