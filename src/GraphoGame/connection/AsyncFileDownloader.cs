@@ -22,9 +22,6 @@ namespace GraphoGame.connection
 			this.downloadUpdate = downloadUpdate;
 		}
 
-		/// <summary>
-		/// baseURL, when not null, is put before each file's url.
-		/// </summary>
 		public void DownloadFilesAsync(string baseURL, List<FileDownload> files, DownloadCallback callback) {
 			Task.Run(() => {
 				int downloaded = 0;

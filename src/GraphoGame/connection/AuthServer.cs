@@ -4,30 +4,17 @@ using GraphoGame.user;
 
 namespace GraphoGame.connection
 {
-	public class AuthServer : GraphoServerConnection
+	public class AuthServer : ServerConnection<AuthServer>
 	{
-		/// <summary>
-		/// Set by the user handler: logs the user out when the server refuses the refresh token. Runs on the main thread.
-		/// </summary>
+		// Set by the user handler; runs on the main thread when the server refuses the refresh token.
 		public static Action LogoutListener;
 
-		public static AuthServer Instance { get; private set; }
-		public static bool hasInstance => Instance != null;
-		protected override int ProtocolVersion => 1;
-
-		public static void CreateNewInstance(LaunchConfig config) {
-			if (hasInstance) Instance.ShutDownAndWaitToFinish();
-			Instance = new AuthServer { config = config, serverSettings = config.AuthServerSettings };
-			SetupConnection(Instance);
-		}
-
-		public override void ShutDown() {
-			if (Instance == this) Instance = null;
+		protected override ServerSettings SettingsOf(LaunchConfig config) {
+			return config.AuthServerSettings;
 		}
 
 		/// <summary>
-		/// Renews user.AuthToken from the user's refresh token. Runs on the calling thread (a connection's
-		/// queue thread) and calls back there, so the call that waits for the token goes on at once.
+		/// Renews user.AuthToken from the refresh token; calls back on the calling thread.
 		/// </summary>
 		public void CheckAuth(User user, Action<GraphoStatusCode> callback) {
 			var packet = new GraphoRequestPacket(GraphoServerCommands.REFRESH_AUTH_TOKEN);
@@ -41,8 +28,7 @@ namespace GraphoGame.connection
 		}
 
 		/// <summary>
-		/// For calls whose Send gets no user: runs call when the user has an auth token, else renews it first
-		/// (a refused refresh token logs the user out) and on failure calls failed instead.
+		/// Runs call once the user has an auth token; a refused refresh token logs the user out.
 		/// </summary>
 		internal void EnsureAuth(User user, Action call, Action<GraphoStatusCode> failed) {
 			if (user.AuthToken != null) {
@@ -63,16 +49,10 @@ namespace GraphoGame.connection
 			Loom.QueueOnMainThread(() => LogoutListener?.Invoke());
 		}
 
-		/// <summary>
-		/// Another server answered a call made with the user's auth token, so authentication works.
-		/// </summary>
 		public void AuthSuccess() {
 			connectionStatus = ServerConnectionStatus.ONLINE;
 		}
 
-		/// <summary>
-		/// Queued on this connection; callback(OK) on the main thread when password is the user's, else InvalidPassword or a failure.
-		/// </summary>
 		public void CheckPassword(User user, string password, Action<GraphoStatusCode> callback) {
 			var packet = new GraphoRequestPacket(GraphoServerCommands.CHECK_PASSWORD);
 			packet.AddParameter(user.AuthToken);

@@ -5,7 +5,6 @@ namespace GraphoGame.connection
 		public string url;
 		public string destinationFilePath;
 		public int    fileSize;
-		public string md5;
 
 		/// <summary>
 		/// fileSize, when above 0, must match what was downloaded.
@@ -14,7 +13,6 @@ namespace GraphoGame.connection
 			this.url                 = url;
 			this.destinationFilePath = destinationFilePath;
 			this.fileSize            = fileSize;
-			this.md5                 = md5;
 		}
 	}
 }

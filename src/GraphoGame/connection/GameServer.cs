@@ -10,22 +10,12 @@ namespace GraphoGame.connection
 	/// <summary>
 	/// Player codes and mini logs. Each call blocks the calling thread: run it inside QueueNetworkCall.
 	/// </summary>
-	public class GameServer : GraphoServerConnection
+	public class GameServer : ServerConnection<GameServer>
 	{
 		private const int MiniLogBatchBytes = 100000, MiniLogLinkBatchSize = 20, MaxMiniLogBatches = 50;
 
-		public static GameServer Instance { get; private set; }
-		public static bool hasInstance => Instance != null;
-		protected override int ProtocolVersion => 1;
-
-		public static void CreateNewInstance(LaunchConfig config) {
-			if (hasInstance) Instance.ShutDownAndWaitToFinish();
-			Instance = new GameServer { config = config, serverSettings = config.GameServerSettings };
-			SetupConnection(Instance);
-		}
-
-		public override void ShutDown() {
-			if (Instance == this) Instance = null;
+		protected override ServerSettings SettingsOf(LaunchConfig config) {
+			return config.GameServerSettings;
 		}
 
 		public void ValidatePlayerCode(User user, string code, Action<GraphoStatusCode> callback) {
@@ -35,14 +25,8 @@ namespace GraphoGame.connection
 			Send(user, packet, (response, result) => Loom.QueueOnMainThread(() => callback(result)), 10f);
 		}
 
-		/// <summary>
-		/// Sends the player's unsynched mini logs and moves them to the synched folder.
-		/// </summary>
 		public void SendMiniLogs(User user, Player player, SendLogsCallback callback) {
-			AuthServer.Instance.EnsureAuth(user, () => {
-				DirectoryInfo unsynched = DataStorage.Instance.GetMiniLogDir(player, false);
-				SendLogs(GraphoServerCommands.SEND_MINI_LOGS, new HashSet<FileInfo>(unsynched.GetFiles()), callback, player, unsynched.FullName, DataStorage.Instance.GetMiniLogDir(player, true).FullName, true, user, user.playerToken, MiniLogBatchBytes);
-			}, result => Loom.QueueOnMainThread(() => callback?.Invoke(result, user, player)));
+			SendFolder(GraphoServerCommands.SEND_MINI_LOGS, DataStorage.Instance.GetMiniLogDir, MiniLogBatchBytes, user, player, callback);
 		}
 
 		/// <summary>

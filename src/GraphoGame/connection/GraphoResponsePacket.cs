@@ -12,14 +12,10 @@ namespace GraphoGame.connection
 	public class GraphoResponsePacket
 	{
 		public readonly GraphoStatusCode serverResult;
-		public readonly GraphoServerCommands command;
-		public readonly int protocolVersion;
 		private readonly List<object> parameters = new List<object>();
 		private int next;
 
 		public GraphoResponsePacket(byte[] data, GraphoServerCommands command, int protocolVersion) {
-			this.command         = command;
-			this.protocolVersion = protocolVersion;
 			using (var reader = new BinaryReader(new MemoryStream(data))) {
 				serverResult = (GraphoStatusCode)BinaryReaderBigEndian.ReadInt32BE(reader);
 				while (reader.BaseStream.Position != reader.BaseStream.Length) {

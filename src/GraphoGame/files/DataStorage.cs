@@ -13,7 +13,7 @@ namespace GraphoGame.files
 		public static DataStorage Instance { get; private set; }
 
 		public string DataPath { get; private set; }
-		public string TemporaryCachePath => Directory.CreateDirectory(Application.temporaryCachePath).FullName;
+		public string TemporaryCachePath => Application.temporaryCachePath;
 
 		public static void CreateInstance(LaunchConfig config) {
 			Instance = new DataStorage { DataPath = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, config.gameID.ToString())).FullName };

@@ -27,14 +27,13 @@ namespace GraphoGame.http
 		public volatile HTTPRequestState State;
 		public Exception    exception;
 		public HTTPResponse response;
-		private readonly string method, url, name;
+		private readonly string method, url;
 		private readonly byte[] data;
 
 		public HTTPRequest(string method, string url, byte[] data, string name) {
 			this.method = method;
 			this.url    = url;
 			this.data   = data;
-			this.name   = name;
 		}
 
 		public void Send(float timeOutSeconds, bool inBackground) {
@@ -50,7 +49,6 @@ namespace GraphoGame.http
 			try {
 				using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(timeOutSeconds)))
 				using (var message = new HttpRequestMessage(new HttpMethod(method.ToUpperInvariant()), url)) {
-					message.Headers.Add("X-Request-Name", name);
 					if (data != null) {
 						message.Content = new ByteArrayContent(data);
 					}
