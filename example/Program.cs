@@ -97,7 +97,7 @@ public static class Host
         {
             if (c is InputField input) line.Append(" input \"" + input.text + "\"" + Colour(input.textComponent));
             if (c is Toggle toggle) line.Append((toggle.isOn ? " [x]" : " [ ]") + Label(t));
-            if (c is Button button) line.Append((button.IsInteractable() ? " button" : " button (off)") + Label(t));
+            if (c is Button button) line.Append((button.interactable ? " button" : " button (off)") + Label(t));
             if (c is not Graphic g || t.name == "Label" || t.parent && t.parent.GetComponent<InputField>()) continue;
             if (g is TMP_Text tmp) line.Append(" \"" + tmp.text + "\"");
             if (g is Text text) line.Append(" \"" + text.text + "\"");

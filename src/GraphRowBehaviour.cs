@@ -3,8 +3,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Draws a GraphData: one bar or point per graph point, placed by its date between the graph's
-/// first and last day and raised by its y over yMax.
+/// Draws a GraphData: one bar or point per graph point, placed by its date and raised by y / yMax.
 /// </summary>
 public class GraphRowBehaviour : MonoBehaviour
 {
@@ -23,16 +22,9 @@ public class GraphRowBehaviour : MonoBehaviour
     [SerializeField]
     private GameObject pointTemplate;
 
-    /// <summary>
-    /// The plot's width and its height at height 1.
-    /// </summary>
     [SerializeField]
     private Vector2 plotSize = new Vector2(600, 200);
 
-    /// <summary>
-    /// Height scales the plot, so 0.5 draws it at half height. Each item shows its rounded value
-    /// and gives its date and extra info as a tooltip.
-    /// </summary>
     public void PopulateWithGraph(GraphData graph, float height)
     {
         yNameText.text = graph.yName;

@@ -34,7 +34,6 @@ public class Tooltip : MonoBehaviour
 
     public static void Hide()
     {
-        if (instance != null)
-            instance.panel.SetActive(false);
+        instance.panel.SetActive(false);
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Assets.shared.Script.Graphotools;
 using GraphoGame;
@@ -24,17 +22,12 @@ public class ConnectionTests : IDisposable
     private User user;
     private readonly Player player = new Player(7);
 
-    // The stand-in on a free loopback port with one user and one player code; the game's settings and servers on it.
+    // The stand-in, and the game's settings and servers on it.
     private void Start(double tokenSeconds = 3600, bool initServers = true)
     {
         EngineHost.Reset();
         EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-        port.Stop();
-        server = ServerStub.Start(url, new[] { "teacher:secret:refresh1" }, new[] { "CODE1" }, tokenSeconds);
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        server = TestWorld.StartServer(out url, tokenSeconds);
         GameSettings.LoadSettings(GameID.Debug_Android);
         UserHandler.LoadUser();
         UserHandler.Instance.LogIn("teacher", "refresh1");

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using GraphoGame;
 using GraphoGame.player;
 using GraphoGame.player.alerts;
@@ -30,14 +28,7 @@ public class PlayerManagerTests : IDisposable
     {
         Reset();
         if (serverUser)
-        {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-            port.Stop();
-            server = ServerStub.Start(url, new[] { "teacher:secret:refresh1" }, new string[0]);
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
-        }
+            server = StartServer(out _);
         StartGame(gameID);
         if (serverUser)
             UserHandler.Instance.LogIn("teacher", "refresh1");

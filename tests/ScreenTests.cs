@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using GraphoGame;
 using GraphoGame.connection;
 using GraphoGame.files;
@@ -44,15 +42,10 @@ public class ScreenTests : IDisposable
             if (c != null) Until(() => !c.IsProcessing);
     }
 
-    // The stand-in on a free loopback port, and a saved server user with a player and its unsent mini log.
+    // The stand-in, and a saved server user with a player and its unsent mini log.
     private void StartWithServerUser(GameID gameID)
     {
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-        port.Stop();
-        server = ServerStub.Start(url, new[] { "teacher:secret:refresh1" }, new[] { "CODE1" });
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        server = StartServer(out _);
         StartGame(gameID);
         UserHandler.Instance.LogIn("teacher", "refresh1");
         UserHandler.Instance.CurrentUser.CurrentGroup.players.Add(new Player(7) { playerName = "Bob" });

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using GraphoGame;
 using GraphoGame.playercreation;
 using GraphoGame.playerselector;
+using ServerStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,12 +16,22 @@ using Xunit;
 /// </summary>
 public static class TestWorld
 {
-    public static string Reset()
+    public static void Reset()
     {
         EngineHost.Reset();
         EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("gg").FullName;
         Scenes.Register();
-        return EngineHost.PersistentDataPath;
+    }
+
+    // The stand-in on a free loopback port with one user and one player code; GAME_SERVER_URL points at it.
+    public static ServerStub StartServer(out string url, double tokenSeconds = 3600)
+    {
+        var port = new TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+        port.Stop();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        return ServerStub.Start(url, new[] { "teacher:secret:refresh1" }, new[] { "CODE1" }, tokenSeconds);
     }
 
     /// <summary>

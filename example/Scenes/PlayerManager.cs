@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static partial void RegisterPlayerManager()
+    static void RegisterPlayerManager()
     {
         SceneManager.RegisterScene("PlayerManager", PlayerManagerScene);
         Prefab("PlayerManagerCard", go => Card(go.AddComponent<PlayerManagerElement>(), true));
@@ -44,7 +44,7 @@ public static partial class Scenes
         Prefab("PasswordChecker", go =>
         {
             var checker = go.AddComponent<PasswordChecker>();
-            checker.infoText = UI.Tmp(go.transform, "Info", Language.Get("passwordCheck_info"));
+            UI.Tmp(go.transform, "Info", Language.Get("passwordCheck_info"));
             checker.passwordField = UI.Input(go.transform, "Password", null);
             UI.Button(go.transform, "OK", "OK", checker.Check);
             UI.Button(go.transform, "Cancel", "Cancel", checker.Cancel);

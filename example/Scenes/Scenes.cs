@@ -11,8 +11,6 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Scenes
 {
-    static partial void RegisterPlayerManager();
-
     public static void Register()
     {
         SceneManager.RegisterScene("PlayerSelector", PlayerSelector);

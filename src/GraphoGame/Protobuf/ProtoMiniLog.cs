@@ -10,11 +10,8 @@ namespace GraphoGame.Protobuf.Logging
     [ProtoContract]
     public class ProtoMiniLog
     {
-        /// <summary>
-        /// UTC: protobuf-net stores the ticks as they are and reads them back as UTC.
-        /// </summary>
         [ProtoMember(1, DataFormat = DataFormat.WellKnown)]
-        public DateTime timestamp;
+        public DateTime timestamp; // UTC
         [ProtoMember(2)]
         public string category;
         [ProtoMember(3)]
@@ -22,9 +19,6 @@ namespace GraphoGame.Protobuf.Logging
         [ProtoMember(4)]
         public List<ProtoMiniLogTrial> trials = new List<ProtoMiniLogTrial>();
 
-        /// <summary>
-        /// Seconds spent in the level.
-        /// </summary>
         public float GetLevelTime()
         {
             return levelTimeMs / 1000f;
@@ -40,9 +34,6 @@ namespace GraphoGame.Protobuf.Logging
         public string answer;
         [ProtoMember(3)]
         public bool correct;
-        /// <summary>
-        /// Seconds from the question to the answer.
-        /// </summary>
         [ProtoMember(4)]
         public float trialTime;
     }

@@ -23,7 +23,6 @@ namespace GraphoGame.player
         public float lastDayLevelTime;
         public int levelsPlayed;
         public int daysPlayed;
-        public int totalAnswers;
         public float totalCorrectPercentage;
         public Dictionary<string, byte[]> varyingData = new Dictionary<string, byte[]>();
 

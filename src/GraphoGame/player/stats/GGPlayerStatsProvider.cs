@@ -59,7 +59,6 @@ namespace GraphoGame.player.stats
       ProgressOverview overview = player.progressOverview;
       overview.levelsPlayed = levels;
       overview.daysPlayed = days;
-      overview.totalAnswers = answers;
       overview.totalCorrectPercentage = answers > 0 ? 100f * correct / answers : 0f;
       overview.totalPlayTime = playTime;
       overview.lastDayLevelTime = dayTime;

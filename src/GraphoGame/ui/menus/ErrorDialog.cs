@@ -14,10 +14,7 @@ namespace GraphoGame.ui.menus
     public void Close()
     {
       Destroy(gameObject);
-      if (closedListener != null)
-      {
-        closedListener();
-      }
+      closedListener?.Invoke();
     }
   }
 }

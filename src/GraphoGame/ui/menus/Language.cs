@@ -23,16 +23,12 @@ namespace GraphoGame.ui.menus
             if (!sheets.TryGetValue(sheet, out texts))
             {
                 texts = new Dictionary<string, string>();
-                TextAsset asset = Resources.Load<TextAsset>("Language/" + sheet);
-                if (asset != null)
+                foreach (string line in Resources.Load<TextAsset>("Language/" + sheet).text.Split('\n'))
                 {
-                    foreach (string line in asset.text.Split('\n'))
+                    int split = line.IndexOf('=');
+                    if (split > 0)
                     {
-                        int split = line.IndexOf('=');
-                        if (split > 0)
-                        {
-                            texts[line.Substring(0, split).Trim()] = line.Substring(split + 1).Trim();
-                        }
+                        texts[line.Substring(0, split).Trim()] = line.Substring(split + 1).Trim();
                     }
                 }
                 sheets[sheet] = texts;

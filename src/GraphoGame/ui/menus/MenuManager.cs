@@ -33,10 +33,7 @@ namespace GraphoGame.ui.menus
       currentMenu = Instantiate(Resources.Load<GameObject>(menuName));
       currentMenu.name = menuName;
       currentMenu.transform.SetParent(transform, false);
-      if (callback != null)
-      {
-        callback(currentMenu);
-      }
+      callback(currentMenu);
     }
 
     public void ShowErrorDialog(string title, string text, Action callback)

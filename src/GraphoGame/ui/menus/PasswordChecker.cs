@@ -1,7 +1,6 @@
 using System;
 using GraphoGame.connection;
 using GraphoGame.user;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,24 +19,15 @@ namespace GraphoGame.ui.menus
       CANCELLED
     }
 
-    public TMP_Text infoText;
     public InputField passwordField;
 
     private Action<PasswordResult> callback;
 
-    /// <summary>
-    /// Opens the password menu; info replaces its default text when not null.
-    /// </summary>
     public static void PasswordCheck(Action<PasswordResult> callback, string info)
     {
       MenuManager.Instance.SwitchMenu("PasswordChecker", delegate (GameObject go)
       {
-        PasswordChecker checker = go.GetComponent<PasswordChecker>();
-        checker.callback = callback;
-        if (info != null)
-        {
-          checker.infoText.text = info;
-        }
+        go.GetComponent<PasswordChecker>().callback = callback;
       });
     }
 

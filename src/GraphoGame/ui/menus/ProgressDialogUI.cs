@@ -23,10 +23,7 @@ namespace GraphoGame.ui.menus
 
     public static void CloseProgressDialog()
     {
-      if (current != null)
-      {
-        Destroy(current.gameObject);
-      }
+      Destroy(current.gameObject);
     }
   }
 }
