@@ -62,7 +62,7 @@ public class PlayerManager : GameModule
             if (provider == null)
                 AddCard(player);
             else
-                provider.UpdatePlayerStatsIfRequired(player, delegate { AddCard(player); }, false);
+                provider.UpdatePlayerStatsIfRequired(player, delegate { AddCard(player); }, true);
         }
     }
 

@@ -16,8 +16,9 @@ namespace GraphoGame.connection
 		}
 
 		void OnApplicationQuit() {
-			foreach (var connection in connections) {
-				connection.ShutDownAndWaitToFinish();
+			// Newest first, so the auth server that the others' running calls use goes last.
+			for (int i = connections.Count - 1; i >= 0; i--) {
+				connections[i].ShutDownAndWaitToFinish();
 			}
 		}
 	}

@@ -134,6 +134,7 @@ namespace GraphoGame.playercreation
         // Update the content language of the current player
         Player currentPlayer = PlayerHandler.CurrentPlayer;
         currentPlayer.ImmigrantContentLanguage = selectedContentLanguage;
+        currentPlayer.ProgressChanged(DataChangeImportance.Normal);
 
         // No new player is made in this mode; CreatePlayer skips avatar customization on this
         // path.
