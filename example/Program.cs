@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Text;
+using System.Threading;
 using GraphoGame;
 using TMPro;
 using UnityEngine;
@@ -8,10 +11,13 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Plays the Unity player's part: starts the first scene, runs frames and reads typed commands.
+/// Plays the Unity player's part: starts the first scene, runs 60 frames a second and reads typed commands.
 /// </summary>
 public static class Host
 {
+    // Runs N frames: at once when tests call Command, at 60 a second of real time when Main runs.
+    static Action<int> runFrames = EngineHost.Frames;
+
     public static void Main(string[] args)
     {
         var gameID = GameID.Ekapeli;
@@ -19,11 +25,35 @@ public static class Host
         if (i >= 0) gameID = Enum.Parse<GameID>(args[i + 1]);
         Scenes.Register();
         Scenes.Start(gameID, Array.IndexOf(args, "-robot") >= 0);
-        EngineHost.Frames(10);
-
-        string line;
-        while (!EngineHost.HasQuit && (line = Console.ReadLine()) != null)
+        var clock = Stopwatch.StartNew();
+        double next = 0;
+        runFrames = n =>
         {
+            for (int f = 0; f < n && !EngineHost.HasQuit; f++)
+            {
+                EngineHost.Frame();
+                // A late frame is not made up for: the next one comes a frame's time after it.
+                next = Math.Max(next + 1000 / 60.0, clock.Elapsed.TotalMilliseconds);
+                double ahead = next - clock.Elapsed.TotalMilliseconds;
+                if (ahead > 0) Thread.Sleep(TimeSpan.FromMilliseconds(ahead));
+            }
+        };
+        runFrames(10);
+
+        var lines = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            string typed;
+            while ((typed = Console.ReadLine()) != null) lines.Add(typed);
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+        while (!EngineHost.HasQuit && !lines.IsCompleted)
+        {
+            if (!lines.TryTake(out string line))
+            {
+                runFrames(1);
+                continue;
+            }
             Console.WriteLine("> " + line);
             Command(line);
         }
@@ -56,7 +86,7 @@ public static class Host
                 EngineHost.PressKey(KeyCode.Escape);
                 break;
             case "wait":
-                EngineHost.Frames(int.Parse(rest));
+                runFrames(int.Parse(rest));
                 break;
             case "show":
                 Console.Write(Show());
@@ -68,7 +98,7 @@ public static class Host
                 Console.WriteLine("Commands: load SCENE, type PATH TEXT, click PATH, key escape, wait N, show, quit");
                 break;
         }
-        EngineHost.Frames(5);
+        runFrames(5);
     }
 
     static GameObject Find(string path)
