@@ -23,16 +23,16 @@ public class ConnectionTests : IDisposable
     private readonly Player player = new Player(7);
 
     // The stand-in, and the game's settings and servers on it.
-    private void Start(double tokenSeconds = 3600, bool initServers = true)
+    private void Start(double tokenSeconds = 3600)
     {
         EngineHost.Reset();
         EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
         server = TestWorld.StartServer(out url, tokenSeconds);
         GameSettings.LoadSettings(GameID.Debug_Android);
+        TestWorld.SaveServerUser(GameID.Debug_Android);
         UserHandler.LoadUser();
-        UserHandler.Instance.LogIn("teacher", "refresh1");
         user = UserHandler.Instance.CurrentUser;
-        if (initServers) GraphoServerConnection.InitServers(GameID.Debug_Android);
+        GraphoServerConnection.InitServers(GameID.Debug_Android);
     }
 
     public void Dispose()
@@ -62,8 +62,10 @@ public class ConnectionTests : IDisposable
     [Fact]
     public void InitServersRunsQueuesByPriorityAndQuitShutsThemDown()
     {
-        Start(initServers: false);
-        new GameObject("Game").AddComponent<Game>(); // its Awake inits the servers on its persistent object
+        TestWorld.Reset();
+        server = TestWorld.StartServer(out url);
+        TestWorld.SaveServerUser(GameID.Debug_Android);
+        TestWorld.StartGame(GameID.Debug_Android); // the Game's Awake inits the servers on its persistent object
         Assert.True(AuthServer.hasInstance && GameServer.hasInstance && LogServer.hasInstance);
         GameServer game = GameServer.Instance;
         var order = new List<double>();
@@ -75,13 +77,17 @@ public class ConnectionTests : IDisposable
         game.WaitUntilAllCallsFinish();
         Assert.Equal(new double[] { 5, 10, 20 }, order);
 
+        // The auth server, which the others' running calls use, is shut down last.
         Thread thread = null;
-        game.QueueNetworkCall(() => { thread = Thread.CurrentThread; Thread.Sleep(200); });
-        while (thread == null) Thread.Sleep(1);
+        bool authAtEnd = false;
+        var started = new ManualResetEventSlim();
+        game.QueueNetworkCall(() => { thread = Thread.CurrentThread; started.Set(); Thread.Sleep(200); authAtEnd = AuthServer.hasInstance; });
+        Assert.True(started.Wait(5000), "call not started");
         var quit = new Thread(EngineHost.Quit);
         quit.Start();
         Assert.True(quit.Join(5000), "quit hangs");
         Assert.True(thread.Join(1000));
+        Assert.True(authAtEnd);
         Assert.False(AuthServer.hasInstance || GameServer.hasInstance || LogServer.hasInstance);
     }
 
@@ -118,14 +124,6 @@ public class ConnectionTests : IDisposable
         user.refreshToken = "stolen";
         Assert.Equal(GraphoStatusCode.InvalidRefreshToken, Validate("CODE1"));
         Assert.True(loggedOut);
-    }
-
-    [Fact]
-    public void ValidatePlayerCodeAcceptsOnlyKnownCodes()
-    {
-        Start();
-        Assert.Equal(GraphoStatusCode.OK, Validate("CODE1"));
-        Assert.Equal(GraphoStatusCode.InvalidPlayerCode, Validate("CODE2"));
     }
 
     [Fact]

@@ -1,17 +1,15 @@
 using System.Collections.Generic;
-using GraphoGame.sound;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static TestWorld;
 
 public class GInputTests
 {
     [Fact]
     public void EscapeGoesToNewestHandlerFirstAndStopsWhenHandled()
     {
-        EngineHost.Reset();
-        GInput.inputEnabled = true;
-        new GameObject("Input").AddComponent<GInput>();
+        Reset();
+        StartGame();
         var calls = new List<string>();
         System.Func<bool> first = () => { calls.Add("first"); return true; };
         System.Func<bool> second = () => { calls.Add("second"); return false; };
@@ -40,31 +38,19 @@ public class GInputTests
             GInput.inputEnabled = true;
             GInput.OnEscapePressedEvent -= first;
             GInput.OnEscapePressedEvent -= second;
+            EngineHost.Quit();
         }
     }
 
     [Fact]
-    public void ClickOnEscClicksItsButtonOnlyWhileEnabled()
+    public void ClickOnEscIgnoresEscapeWhileItsButtonIsHidden()
     {
-        EngineHost.Reset();
-        GInput.inputEnabled = true;
-        GameObject game = new GameObject("Game");
-        game.AddComponent<GInput>();
-        game.AddComponent<SoundEngine>();
-        GameObject exit = new GameObject("Exit");
-        Button button = exit.AddComponent<Button>();
-        exit.AddComponent<ClickOnEsc>();
-        int clicks = 0;
-        button.onClick.AddListener(() => clicks++);
-
-        EngineHost.PressKey(KeyCode.Escape);
-        EngineHost.Frame();
-        Assert.Equal(1, clicks);
-
-        exit.SetActive(false);
-        EngineHost.PressKey(KeyCode.Escape);
-        EngineHost.Frame();
-        Assert.Equal(1, clicks);
-        Object.DestroyImmediate(exit);
+        Reset();
+        StartGame();
+        Do("load NewPlayer");
+        GameObject.Find("NewPlayer/Exit").SetActive(false);
+        Do("key escape");
+        Assert.Equal("NewPlayer", Scene);
+        EngineHost.Quit();
     }
 }

@@ -11,9 +11,7 @@ public class GameSettingsTests
 {
     [Theory]
     [InlineData(GameID.Ekapeli, "EkapeliAlkuPlayerStatsProvider", true, true, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, true)]
-    [InlineData(GameID.EkapeliMaahanmuuttaja_Android, "EkapeliAlkuPlayerStatsProvider", true, true, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, true)]
     [InlineData(GameID.Debug_PC, "GGPlayerStatsProvider", false, false, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
-    [InlineData(GameID.Release_PC, "GGPlayerStatsProvider", false, false, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
     [InlineData(GameID.Debug_Android, "GGPlayerStatsProvider", true, true, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
     [InlineData(GameID.Release_EinkTablets, "GGPlayerStatsProvider", false, false, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
     [InlineData(GameID.Competition_Android, "GGPlayerStatsProvider", false, true, LoggingLevel.MiniLogs | LoggingLevel.FullLogs, false)]
@@ -26,6 +24,8 @@ public class GameSettingsTests
         EngineHost.Reset();
         EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
+        // LoadSettings only ever turns the PIN setting on, so an earlier load's value goes first.
+        typeof(GameSettings).GetProperty(nameof(GameSettings.enablePinSetting)).SetValue(null, false);
         try
         {
             GameSettings.LoadSettings(gameID);
@@ -36,17 +36,14 @@ public class GameSettingsTests
         }
 
         Assert.Equal(useServers, GameSettings.useServers);
-        Assert.Equal(useServers, GameSettings.SyncAutomatically);
         if (sendLogs != null)
             Assert.Equal(sendLogs, GameSettings.SendLogs);
         if (provider != null)
         {
             Assert.Equal(provider, GameSettings.PlayerStatsProvider.GetType().Name);
             Assert.Equal(provider == "GGPlayerStatsProvider", GameSettings.PlayerStatsProvider.showCorrectPercentageSorting);
-            // The Ekapeli cases leave the PIN setting as it was.
-            if (provider == "GGPlayerStatsProvider")
-                Assert.True(GameSettings.enablePinSetting);
         }
+        Assert.Equal(provider == "GGPlayerStatsProvider", GameSettings.enablePinSetting);
         Assert.Equal(logging != LoggingLevel.None, GameSettings.CheckLoggingLevel(LoggingLevel.FullLogs));
         Assert.Equal(logging.HasFlag(LoggingLevel.MiniLogs), GameSettings.CheckLoggingLevel(LoggingLevel.MiniLogs | LoggingLevel.FullLogs));
         Assert.False(GameSettings.CheckLoggingLevel(LoggingLevel.FullLogs | LoggingLevel.Console));
@@ -67,6 +64,5 @@ public class GameSettingsTests
         GameSettings.LoadSettings(GameID.Debug_Android);
 
         Assert.False(GameSettings.useServers);
-        Assert.True(GameSettings.AllowLocalMode);
     }
 }

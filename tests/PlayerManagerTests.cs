@@ -28,10 +28,11 @@ public class PlayerManagerTests : IDisposable
     {
         Reset();
         if (serverUser)
+        {
             server = StartServer(out _);
+            SaveServerUser(gameID);
+        }
         StartGame(gameID);
-        if (serverUser)
-            UserHandler.Instance.LogIn("teacher", "refresh1");
         DateTime day = DateTime.Today.AddDays(-3).AddHours(12);
         Player aino = MiniLogs.NewPlayer("Aino");
         MiniLogs.Write(aino, day, 900, "Practice", "A", "A", "A", "B:D", "B:D", "B");
@@ -60,6 +61,13 @@ public class PlayerManagerTests : IDisposable
         Assert.Equal("alert_medium", Find("Cards/Aino/Alert").GetComponent<UnityEngine.UI.Image>().sprite.name);
         Assert.Equal("Never", Card("Cecilia").lastPlayedTimeStr);
         Assert.Equal(PlayerAlertLevel.NONE, Card("Cecilia").AlertLevel);
+
+        // Each opening reads the mini logs written since the last.
+        MiniLogs.Write(UserHandler.Instance.CurrentUser.CurrentGroup.players[0], DateTime.Now, 300, "Practice", "A");
+        Do("load PlayerManager");
+        Until(() => Order().Length == 3);
+        Assert.Equal("30 min", Find("Cards/Aino/PlayTime").GetComponent<TMP_Text>().text);
+        Assert.Equal(DateTime.Today.ToString("d.M.yyyy"), Card("Aino").lastPlayedTimeStr);
     }
 
     [Fact]

@@ -43,7 +43,8 @@ public class PlayerTests
         try
         {
             Player player = Setup(GameID.Ekapeli);
-            UserHandler.Instance.LogIn("teacher", "token");
+            TestWorld.SaveServerUser(GameID.Ekapeli);
+            UserHandler.LoadUser();
             GraphoServerConnection.InitServers(GameID.Ekapeli);
             EngineHost.InternetReachability = NetworkReachability.NotReachable;
             bool? answer = null;
@@ -85,9 +86,9 @@ public class PlayerTests
         Assert.Equal(100f, ReadingLevelGraph.GetReadingGraphDataFromPlayer(loaded).graphPoints[0].y);
 
         // A saved server user is loaded instead, until the server's logout brings the local one back.
-        UserHandler.Instance.LogIn("teacher", "token");
+        TestWorld.SaveServerUser(GameID.Ekapeli);
         UserHandler.LoadUser();
-        Assert.Equal("token", UserHandler.Instance.CurrentUser.refreshToken);
+        Assert.Equal("refresh1", UserHandler.Instance.CurrentUser.refreshToken);
         Assert.Empty(UserHandler.Instance.CurrentUser.CurrentGroup.players);
         AuthServer.LogoutListener();
         UserHandler.LoadUser();

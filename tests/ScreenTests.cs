@@ -46,8 +46,8 @@ public class ScreenTests : IDisposable
     private void StartWithServerUser(GameID gameID)
     {
         server = StartServer(out _);
+        SaveServerUser(gameID);
         StartGame(gameID);
-        UserHandler.Instance.LogIn("teacher", "refresh1");
         UserHandler.Instance.CurrentUser.CurrentGroup.players.Add(new Player(7) { playerName = "Bob" });
         UserHandler.Instance.Save();
         File.WriteAllText(Path.Combine(DataStorage.Instance.GetMiniLogDir(Bob, false).FullName, "1.log"), "mini log");
@@ -156,6 +156,8 @@ public class ScreenTests : IDisposable
         Do("click NewPlayer/Languages/List/ru", "click NewPlayer/Create");
         Assert.Equal("LevelSelector", Scene);
         Assert.Equal(("ru", "ru"), (Bob.ImmigrantContentLanguage, BaseLevelSelector.ContentLanguage));
+        UserHandler.LoadUser();
+        Assert.Equal("ru", Bob.ImmigrantContentLanguage);
     }
 
     [Fact]
@@ -182,7 +184,7 @@ public class ScreenTests : IDisposable
         StartGame(GameID.Ekapeli, true);
         Until(() => Scene == "AvatarCustomization");
         Assert.StartsWith("robot_", PlayerSelectorRobot.selectPlayerName);
-        Assert.Equal((PlayerSelectorRobot.selectPlayerName, "robot"), (BasePlayerCreationForm.newPlayer.playerName, BasePlayerCreationForm.newPlayer.ResearchCode));
+        Assert.Equal((PlayerSelectorRobot.selectPlayerName, true), (BasePlayerCreationForm.newPlayer.playerName, BasePlayerCreationForm.newPlayer.excludedFromAnalysis));
     }
 
     [Fact]

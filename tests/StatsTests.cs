@@ -109,7 +109,6 @@ public class StatsTests
         Assert.Empty(Process(keeps));
         Assert.Equal(new[] { PlayerAlertLevel.MediumAlert, PlayerAlertLevel.LowAlert, PlayerAlertLevel.HighAlert }, Process(breaks));
         Assert.Equal(new[] { "A" }, breaks.Alerts.alerts[0].Letters);
-        Assert.Equal(3, Process(breaks).Length);
         Assert.Equal(PlayerAlertLevel.HighAlert, GameSettings.PlayerStatsProvider.GetPlayerAlertLevel(breaks));
     }
 

@@ -34,6 +34,14 @@ public static class TestWorld
         return ServerStub.Start(url, new[] { "teacher:secret:refresh1" }, new[] { "CODE1" }, tokenSeconds);
     }
 
+    // The stand-in's user, saved for the GameID by hand as the README shows.
+    public static void SaveServerUser(GameID gameID)
+    {
+        string folder = Directory.CreateDirectory(Path.Combine(EngineHost.PersistentDataPath, gameID.ToString())).FullName;
+        File.WriteAllText(Path.Combine(folder, "ServerUser.json"),
+            "{\"name\":\"teacher\",\"refreshToken\":\"refresh1\",\"isLocal\":false,\"Groups\":[{\"id\":0,\"name\":\"Class\",\"players\":[]}]}");
+    }
+
     /// <summary>
     /// Starts the Game with a GameID and runs frames until the player selector is loaded.
     /// </summary>

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's SceneManager: scenes are built by code the host registers.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -11,17 +10,10 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
     }
 
-    public enum LoadSceneMode
-    {
-        Single
-    }
-
     public static class SceneManager
     {
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static string active = "", pending;
-
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         // LoadScene(name) runs the build at the start of the next frame; Awake and OnEnable of its objects follow it.
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
@@ -56,7 +48,6 @@ namespace UnityEngine.SceneManagement
             {
                 EngineHost.EndDefer();
             }
-            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
     }
 }

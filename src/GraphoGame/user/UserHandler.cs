@@ -25,23 +25,14 @@ namespace GraphoGame.user
         public static void LoadUser()
         {
             Instance = new UserHandler();
-            Instance.CurrentUser = Load(ServerUserFile) ?? Load(LocalUserFile) ?? NewUser("local", null);
+            Instance.CurrentUser = Load(ServerUserFile) ?? Load(LocalUserFile) ?? NewLocalUser();
             AuthServer.LogoutListener = Instance.LogOut;
-        }
-
-        /// <summary>
-        /// Makes a server user with its refresh token the current user, and saves it.
-        /// </summary>
-        public void LogIn(string name, string refreshToken)
-        {
-            CurrentUser = NewUser(name, refreshToken);
-            Save();
         }
 
         public void LogOut()
         {
             File.Delete(FilePath(ServerUserFile));
-            CurrentUser = Load(LocalUserFile) ?? NewUser("local", null);
+            CurrentUser = Load(LocalUserFile) ?? NewLocalUser();
         }
 
         public void Save()
@@ -49,9 +40,9 @@ namespace GraphoGame.user
             File.WriteAllBytes(FilePath(CurrentUser.isLocal ? LocalUserFile : ServerUserFile), JsonSerializer.SerializeToUtf8Bytes(CurrentUser, options));
         }
 
-        private static User NewUser(string name, string refreshToken)
+        private static User NewLocalUser()
         {
-            User user = new User { name = name, refreshToken = refreshToken, isLocal = refreshToken == null };
+            User user = new User { name = "local", isLocal = true };
             user.Groups.Add(new Group { id = Group.DefaultGroupID, name = Language.Get("defaultGroup") });
             return user;
         }
