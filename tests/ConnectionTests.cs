@@ -25,8 +25,7 @@ public class ConnectionTests : IDisposable
     // The stand-in, and the game's settings and servers on it.
     private void Start(double tokenSeconds = 3600)
     {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        TestWorld.Reset();
         server = TestWorld.StartServer(out url, tokenSeconds);
         GameSettings.LoadSettings(GameID.Debug_Android);
         TestWorld.SaveServerUser(GameID.Debug_Android);

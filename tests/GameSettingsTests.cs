@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using GraphoGame;
 using GraphoGame.game;
 using GraphoGame.player;
@@ -21,8 +20,7 @@ public class GameSettingsTests
     [InlineData(GameID.DefaultSettings, null, true, null, LoggingLevel.None, false)]
     public void LoadSettingsConfiguresEachGameID(GameID gameID, string provider, bool useServers, bool? sendLogs, LoggingLevel logging, bool readingGraph)
     {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        TestWorld.Reset();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
         // LoadSettings only ever turns the PIN setting on, so an earlier load's value goes first.
         typeof(GameSettings).GetProperty(nameof(GameSettings.enablePinSetting)).SetValue(null, false);
@@ -57,8 +55,7 @@ public class GameSettingsTests
     [Fact]
     public void WithoutServerAddressTheGameIsPlayedLocally()
     {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        TestWorld.Reset();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 
         GameSettings.LoadSettings(GameID.Debug_Android);

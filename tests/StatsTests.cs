@@ -21,8 +21,7 @@ static class MiniLogs
 {
     public static Player Setup(GameID gameID)
     {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        TestWorld.Reset();
         synched = false;
         GameSettings.LoadSettings(gameID);
         Loom.Initialize();
