@@ -124,7 +124,9 @@ public class ScreenTests : IDisposable
 
         Do("click NewPlayer/Create", "key escape");
         Assert.NotNull(Find("NewPlayer/NameAndGender"));
-        Do("click NewPlayer/Create", "click NewPlayer/Languages/List/so", "click NewPlayer/Create");
+        Do("click NewPlayer/Create", "click NewPlayer/Languages/List/ru", "click NewPlayer/Languages/List/so");
+        Assert.False(On("NewPlayer/Languages/List/ru"));
+        Do("click NewPlayer/Create");
         Assert.Equal("AvatarCustomization", Scene);
         Do("click AvatarCustomization/Back");
         Assert.True(On("NewPlayer/Languages/List/so"));

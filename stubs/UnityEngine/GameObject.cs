@@ -40,7 +40,7 @@ namespace UnityEngine
 
         internal void Refresh()
         {
-            foreach (var b in GetComponentsInChildren<Behaviour>()) b.Refresh();
+            foreach (var b in GetComponentsInChildren<Behaviour>(true)) b.Refresh();
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -56,20 +56,21 @@ namespace UnityEngine
 
         public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
-        // Inactive children too, as NewPlayerForm expects.
-        public T[] GetComponentsInChildren<T>()
+        // As in Unity, inactive objects are skipped unless includeInactive is set.
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
-            Collect(this, list);
+            Collect(this, list, includeInactive);
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject g, List<T> list)
+        static void Collect<T>(GameObject g, List<T> list, bool includeInactive)
         {
+            if (!includeInactive && !g.activeInHierarchy) return;
             list.AddRange(g.comps.OfType<T>());
-            foreach (Transform t in g.transform) Collect(t.gameObject, list);
+            foreach (Transform t in g.transform) Collect(t.gameObject, list, includeInactive);
         }
 
         public static GameObject FindGameObjectWithTag(string tag) =>
@@ -97,7 +98,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
     }
 
     public class Transform : Component, IEnumerable

@@ -38,7 +38,7 @@ namespace UnityEngine
             if (!obj) return;
             if (obj is GameObject g)
             {
-                var all = g.GetComponentsInChildren<Component>();
+                var all = g.GetComponentsInChildren<Component>(true);
                 foreach (var b in all.OfType<Behaviour>()) b.Die();
                 g.transform.Link(null);
                 foreach (var c in all)

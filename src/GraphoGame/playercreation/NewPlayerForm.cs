@@ -184,7 +184,7 @@ namespace GraphoGame.playercreation
         return;
       }
 
-      languageToggleGroup = contentLanguageGroup.GetComponentInChildren<ToggleGroup>();
+      languageToggleGroup = contentLanguageGroup.GetComponentInChildren<ToggleGroup>(true);
 
       Debug.Log(" - Found " + contentLanguageAsset.languages.Length + " content languages.");
       foreach (ContentLanguage lang in contentLanguageAsset.languages)

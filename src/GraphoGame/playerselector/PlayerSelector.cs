@@ -35,7 +35,7 @@ namespace GraphoGame.playerselector
             {
                 Button button = Instantiate(playerButtonTemplate, playerButtonTemplate.transform.parent);
                 button.name = player.playerName;
-                button.GetComponentInChildren<TMP_Text>().text = player.playerName;
+                button.GetComponentInChildren<TMP_Text>(true).text = player.playerName;
                 button.onClick.AddListener(() => PlayerClicked(player));
                 button.gameObject.SetActive(true);
 

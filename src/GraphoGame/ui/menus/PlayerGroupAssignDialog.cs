@@ -45,7 +45,7 @@ namespace GraphoGame.ui.menus
         }
         Toggle toggle = Instantiate(groupToggleTemplate, groupToggleTemplate.transform.parent);
         toggle.name = group.name;
-        toggle.GetComponentInChildren<TMP_Text>().text = group.name;
+        toggle.GetComponentInChildren<TMP_Text>(true).text = group.name;
         toggle.isOn = SelectedGroups.Contains(group.id);
         toggle.onValueChanged.AddListener(delegate (bool on)
         {
