@@ -160,6 +160,11 @@ public class ScreenTests : IDisposable
         Assert.Equal(("ru", "ru"), (Bob.ImmigrantContentLanguage, BaseLevelSelector.ContentLanguage));
         UserHandler.LoadUser();
         Assert.Equal("ru", Bob.ImmigrantContentLanguage);
+
+        // Leaving the adjust mode by its exit button ends it: the next pass makes a new player.
+        Do("load LevelSelector", "click LevelSelector/ChangeLanguage", "click NewPlayer/Exit", "load NewPlayer",
+            "type NewPlayer/NameAndGender/Name Carla", "click NewPlayer/Create", "click NewPlayer/Languages/List/so", "click NewPlayer/Create");
+        Assert.Equal(("AvatarCustomization", "ru"), (Scene, Bob.ImmigrantContentLanguage));
     }
 
     [Fact]

@@ -73,7 +73,7 @@ namespace GraphoGame.playercreation
         BaseLevelSelector.PrepareImmigrantContent(PlayerHandler.CurrentPlayer);
         BaseLevelSelector.StartLevelSelector();
 
-        // Reset only on this path so the adjust mode applies to a single pass through the form.
+        // Reset here and on exit so the adjust mode applies to a single pass through the form.
         AdjustImmigrantContentLanguage = false;
       }
       else
@@ -130,8 +130,9 @@ namespace GraphoGame.playercreation
 
     public override bool ExitModule()
     {
-      // Clearing the pending player means the next visit opens an empty form.
+      // Clearing the pending player and the adjust mode means the next visit opens an empty form.
       newPlayer = null;
+      AdjustImmigrantContentLanguage = false;
 
       gameObject.SetActive(false);
       PlayerSelector.StartPlayerSelector();

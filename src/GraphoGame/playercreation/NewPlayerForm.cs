@@ -228,14 +228,14 @@ namespace GraphoGame.playercreation
 
     private bool OnEscPressed()
     {
-      if (currentFormState == FormState.SelectContentLanguage)
+      if (currentFormState == FormState.SelectContentLanguage && !AdjustImmigrantContentLanguage)
       {
         BackToNameAndGender();
 
         return true;
       }
 
-      // false lets other handlers deal with Escape on the first step.
+      // false lets other handlers deal with Escape on the first step and in adjust mode.
       return false;
     }
 
