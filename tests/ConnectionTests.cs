@@ -76,11 +76,12 @@ public class ConnectionTests : IDisposable
         game.WaitUntilAllCallsFinish();
         Assert.Equal(new double[] { 5, 10, 20 }, order);
 
-        // The auth server, which the others' running calls use, is shut down last.
+        // The auth server, which the others' running calls use, is shut down last. A call queued by the
+        // running one, as a follow-up log batch is, is dropped.
         Thread thread = null;
         bool authAtEnd = false;
         var started = new ManualResetEventSlim();
-        game.QueueNetworkCall(() => { thread = Thread.CurrentThread; started.Set(); Thread.Sleep(200); authAtEnd = AuthServer.hasInstance; });
+        game.QueueNetworkCall(() => { thread = Thread.CurrentThread; started.Set(); Thread.Sleep(200); authAtEnd = AuthServer.hasInstance; game.QueueNetworkCall(() => { }); });
         Assert.True(started.Wait(5000), "call not started");
         var quit = new Thread(EngineHost.Quit);
         quit.Start();

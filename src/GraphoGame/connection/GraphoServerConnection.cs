@@ -283,7 +283,11 @@ namespace GraphoGame.connection
 					_wh.WaitOne();
 				}
 			}
-			processingNetwork = false; // a shut down can end the loop right after an action
+			// A shut down can end the loop right after an action; calls that action queued are dropped too.
+			lock (_locker) {
+				processQueue.Clear();
+			}
+			processingNetwork = false;
             if (Game.IsDebugBuild) Debug.Log("<color=olive>Network thread ended " + GetType() + "</color>");
 		}
 
@@ -448,6 +452,7 @@ namespace GraphoGame.connection
 								logFile.MoveTo(logFileDest.FullName);
 							} catch (IOException ex) {
                                 Debug.LogException(ex);
+								continue;
 							}
 						}
 						// A file is removed from the set only after it was moved or discarded
