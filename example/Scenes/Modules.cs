@@ -25,7 +25,7 @@ public static partial class Scenes
     static void NewPlayerForm<T>() where T : BasePlayerCreationForm
     {
         var root = new GameObject(typeof(T) == typeof(NewPlayerForm) ? "NewPlayer" : "NewPlayerResearch") { tag = "GameController" };
-        var form = root.AddComponent<T>();
+        BasePlayerCreationForm form = root.AddComponent<T>();
         var step1 = UI.Object(root.transform, "NameAndGender").transform;
         form.playerNameField = UI.Input(step1, "Name", form.CleanAndValidate);
         var gender = UI.Add<ToggleGroup>(step1, "Gender");
@@ -61,7 +61,7 @@ public static partial class Scenes
         UI.Set(form, "contentLanguageGroup", languages);
         UI.Set(form, "languageGroupContents", UI.Add<ToggleGroup>(languages.transform, "List").transform);
         UI.Set(form, "languageButtonPrefab", Resources.Load<GameObject>("ContentLanguageButton"));
-        UI.Set(form, "backButton", UI.Button(root.transform, "Back", "Back", ((NewPlayerForm)(object)form).BackToNameAndGender).gameObject);
+        UI.Set(form, "backButton", UI.Button(root.transform, "Back", "Back", ((NewPlayerForm)form).BackToNameAndGender).gameObject);
     }
 
     static void AvatarCustomization()
