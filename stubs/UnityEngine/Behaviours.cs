@@ -31,7 +31,7 @@ namespace UnityEngine
                 if (!gameObject.activeInHierarchy) return;
                 if (EngineHost.defer > 0)
                 {
-                    EngineHost.woken.Add(this);
+                    EngineHost.awakeLater.Add(this);
                     return;
                 }
                 awoken = true;

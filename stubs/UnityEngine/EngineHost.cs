@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Behaviour> woken = new List<Behaviour>();
+        internal static readonly List<Behaviour> awakeLater = new List<Behaviour>();
         internal static readonly List<Object> destroyLater = new List<Object>();
         internal static int defer;
         internal static bool makingAsset;
@@ -29,8 +29,8 @@ namespace UnityEngine
         internal static void EndDefer()
         {
             if (--defer > 0) return;
-            var list = woken.ToArray();
-            woken.Clear();
+            var list = awakeLater.ToArray();
+            awakeLater.Clear();
             foreach (var b in list) b.Refresh();
         }
 
@@ -96,7 +96,7 @@ namespace UnityEngine
                 objects.Remove(g);
             }
             coroutines.Clear();
-            woken.Clear();
+            awakeLater.Clear();
             destroyLater.Clear();
             defer = 0;
             makingAsset = false;

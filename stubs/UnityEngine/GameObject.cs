@@ -9,13 +9,13 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> comps = new List<Component>();
-        internal bool self = true, keep, asset;
+        internal bool active = true, keep, asset;
 
         public string tag = "Untagged";
         public Transform transform => comps[0] as Transform;
         public GameObject gameObject => this;
-        public bool activeSelf => self;
-        public bool activeInHierarchy => self && !asset && (transform.parent is not { } p || p.gameObject.activeInHierarchy);
+        public bool activeSelf => active;
+        public bool activeInHierarchy => active && !asset && (transform.parent is not { } p || p.gameObject.activeInHierarchy);
 
         public GameObject(string name)
         {
@@ -33,8 +33,8 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (value == self) return;
-            self = value;
+            if (value == active) return;
+            active = value;
             Refresh();
         }
 
@@ -103,17 +103,17 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        private Transform up;
-        private readonly List<Transform> kids = new List<Transform>();
+        private Transform parentTransform;
+        private readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition, localScale = Vector3.one;
 
-        public Transform parent { get => up; set => SetParent(value); }
-        public Transform root => up ? up.root : this;
-        public int childCount => kids.Count;
+        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform root => parentTransform ? parentTransform.root : this;
+        public int childCount => children.Count;
         public Vector3 position
         {
-            get => up ? up.position + localPosition : localPosition;
-            set => localPosition = up ? value - up.position : value;
+            get => parentTransform ? parentTransform.position + localPosition : localPosition;
+            set => localPosition = parentTransform ? value - parentTransform.position : value;
         }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
@@ -126,28 +126,28 @@ namespace UnityEngine
 
         internal void Link(Transform p)
         {
-            up?.kids.Remove(this);
-            up = p;
-            p?.kids.Add(this);
+            parentTransform?.children.Remove(this);
+            parentTransform = p;
+            p?.children.Add(this);
         }
 
-        public Transform GetChild(int index) => kids[index];
+        public Transform GetChild(int index) => children[index];
 
         public void SetSiblingIndex(int index)
         {
-            if (!up) return;
-            up.kids.Remove(this);
-            up.kids.Insert(Math.Min(index, up.kids.Count), this);
+            if (!parentTransform) return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(Math.Min(index, parentTransform.children.Count), this);
         }
 
         public Transform Find(string path)
         {
             var t = this;
-            foreach (var n in path.Split('/')) t = t?.kids.FirstOrDefault(k => k.name == n);
+            foreach (var n in path.Split('/')) t = t?.children.FirstOrDefault(k => k.name == n);
             return t;
         }
 
-        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public class RectTransform : Transform

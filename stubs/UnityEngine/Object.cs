@@ -78,7 +78,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject g, Dictionary<object, object> map)
         {
             var n = new GameObject(g.name) { tag = g.tag };
-            n.self = g.activeSelf;
+            n.active = g.activeSelf;
             map[g] = n;
             map[g.transform] = n.transform;
             foreach (var c in g.comps.Skip(1))
