@@ -74,7 +74,7 @@ public class ConnectionTests : IDisposable
             game.QueueNetworkCall(() => order.Add(priority), priority);
         gate.Set();
         game.WaitUntilAllCallsFinish();
-        Assert.Equal(new double[] { 5, 10, 20 }, order);
+        Assert.Equal(new double[] { GraphoServerConnection.HIGH_PRIORITY, GraphoServerConnection.NORMAL_PRIORITY, GraphoServerConnection.SEND_PLAYER_STATE_PRIORITY }, order);
 
         // The auth server, which the others' running calls use, is shut down last. A call queued by the
         // running one, as a follow-up log batch is, is dropped.

@@ -50,13 +50,13 @@ public class ScreenTests : IDisposable
         StartGame(gameID);
         UserHandler.Instance.CurrentUser.CurrentGroup.players.Add(new Player(7) { playerName = "Bob" });
         UserHandler.Instance.Save();
-        File.WriteAllText(Path.Combine(DataStorage.Instance.GetMiniLogDir(Bob, false).FullName, "1.log"), "mini log");
+        File.WriteAllText(Path.Combine(DataStorage.Instance.GetMiniLogDir(FirstPlayer, false).FullName, "1.log"), "mini log");
         EngineHost.Quit();
         EngineHost.Reset();
         StartGame(gameID);
     }
 
-    private static Player Bob => UserHandler.Instance.CurrentUser.CurrentGroup.players[0];
+    private static Player FirstPlayer => UserHandler.Instance.CurrentUser.CurrentGroup.players[0];
 
     private static GameObject Find(string path) => GameObject.Find(path);
 
@@ -65,7 +65,7 @@ public class ScreenTests : IDisposable
     {
         StartWithServerUser(GameID.Ekapeli);
         Assert.Equal(GameID.Ekapeli, LaunchConfig.Instance.gameID);
-        Until(() => File.Exists(Path.Combine(DataStorage.Instance.GetMiniLogDir(Bob, true).FullName, "1.log")));
+        Until(() => File.Exists(Path.Combine(DataStorage.Instance.GetMiniLogDir(FirstPlayer, true).FullName, "1.log")));
         Idle();
         EngineHost.Frames(2);
         Assert.Null(Find("PlayerSelector/InternetWarning"));
@@ -135,7 +135,7 @@ public class ScreenTests : IDisposable
         Assert.True(On("NewPlayer/NameAndGender/Gender/Girl"));
         Do("click NewPlayer/Create", "click NewPlayer/Create", "click AvatarCustomization/Done");
 
-        Player alice = Bob;
+        Player alice = FirstPlayer;
         Assert.Equal(("Alice", Gender.girl, true, "so"), (alice.playerName, alice.gender, alice.excludedFromAnalysis, alice.ImmigrantContentLanguage));
         Assert.EndsWith("_42", alice.passCode);
         Assert.Equal("PlayerSelector", Scene);
@@ -157,14 +157,14 @@ public class ScreenTests : IDisposable
         Assert.Null(Find("NewPlayer/Back"));
         Do("click NewPlayer/Languages/List/ru", "click NewPlayer/Create");
         Assert.Equal("LevelSelector", Scene);
-        Assert.Equal(("ru", "ru"), (Bob.ImmigrantContentLanguage, BaseLevelSelector.ContentLanguage));
+        Assert.Equal(("ru", "ru"), (FirstPlayer.ImmigrantContentLanguage, BaseLevelSelector.ContentLanguage));
         UserHandler.LoadUser();
-        Assert.Equal("ru", Bob.ImmigrantContentLanguage);
+        Assert.Equal("ru", FirstPlayer.ImmigrantContentLanguage);
 
         // Leaving the adjust mode by its exit button ends it: the next pass makes a new player.
         Do("load LevelSelector", "click LevelSelector/ChangeLanguage", "click NewPlayer/Exit", "load NewPlayer",
             "type NewPlayer/NameAndGender/Name Carla", "click NewPlayer/Create", "click NewPlayer/Languages/List/so", "click NewPlayer/Create");
-        Assert.Equal(("AvatarCustomization", "ru"), (Scene, Bob.ImmigrantContentLanguage));
+        Assert.Equal(("AvatarCustomization", "ru"), (Scene, FirstPlayer.ImmigrantContentLanguage));
     }
 
     [Fact]
